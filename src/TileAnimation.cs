@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class TileAnimation : MonoBehaviour
+{
+    public void Fall() {
+        
+    }
+
+    public void Pulse() {
+        
+    }
+}
