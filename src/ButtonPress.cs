@@ -21,7 +21,7 @@ public class ButtonPress : MonoBehaviour {
 		_pressButtonParticles.Play();
 
         // Any colour other than dark counts as the light team.
-        if (_color == GameColor.darkTileColor) {
+        if (_color == GameColor.dark) {
 			MessageKit.post(Messages.darkButtonPressed);
 		}
 		else {

@@ -19,7 +19,7 @@ public class HeartDestroy : MonoBehaviour
     {
         // Subscribes to the press that matches _color. Any non-dark colour listens for the light
         // press.
-        if (_color == GameColor.darkTileColor) {
+        if (_color == GameColor.dark) {
             MessageKit.addObserver(Messages.darkButtonPressed, DestroyHeartWithoutShake);
         }
         else {
@@ -28,7 +28,7 @@ public class HeartDestroy : MonoBehaviour
     }
 
 	void OnDestroy() {
-        if (_color == GameColor.darkTileColor) {
+        if (_color == GameColor.dark) {
             MessageKit.removeObserver(Messages.darkButtonPressed, DestroyHeartWithoutShake);
         }
         else {

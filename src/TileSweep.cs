@@ -1,13 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum AnimationType {
-	color,
-    shake,
-    darkbuttonhit,
-    lightbuttonhit
-}
-
 /// <summary>
 /// Expanding trigger that recolours or shakes the tiles it passes. Button sweeps also kill the
 /// matching team's players.

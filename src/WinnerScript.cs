@@ -18,9 +18,9 @@ public class WinnerScript : MonoBehaviour {
 	void Start () {
 		// Each result message starts its own EndGame, so two results would stack banners and
 		// loads.
-		MessageKit.addObserver(GameMessageType.gameDraw, Draw);
-		MessageKit.addObserver(GameMessageType.gameLightTeamWin, LightTeam);
-		MessageKit.addObserver(GameMessageType.gameDarkTeamWin, DarkTeam);
+		MessageKit.addObserver(Messages.drawGame, Draw);
+		MessageKit.addObserver(Messages.lightTeamWins, LightTeam);
+		MessageKit.addObserver(Messages.darkTeamWins, DarkTeam);
 		sprend = GetComponent<SpriteRenderer>();
 	}
 
@@ -29,9 +29,9 @@ public class WinnerScript : MonoBehaviour {
 	/// </summary>
 	void OnDestroy()
 	{
-		MessageKit.removeObserver(GameMessageType.gameDraw, Draw);
-		MessageKit.removeObserver(GameMessageType.gameLightTeamWin, LightTeam);
-		MessageKit.removeObserver(GameMessageType.gameDarkTeamWin, DarkTeam);	
+		MessageKit.removeObserver(Messages.drawGame, Draw);
+		MessageKit.removeObserver(Messages.lightTeamWins, LightTeam);
+		MessageKit.removeObserver(Messages.darkTeamWins, DarkTeam);	
 	}
 	// Update is called once per frame
 	void Update () {
