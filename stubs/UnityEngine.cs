@@ -145,7 +145,7 @@ namespace UnityEngine
             public int frame;
         }
 
-        public static int frame;
+        internal static int frame;
         internal static int added;
         internal static List<GameObject> roots = new List<GameObject>();
         internal static List<(Object obj, float at)> destroys = new List<(Object, float)>();
@@ -294,7 +294,7 @@ namespace UnityEngine
             var copy = Clone(original, map);
             foreach (var c in map.Values.OfType<Component>())
             {
-                for (var type = c.GetType(); type.Assembly != typeof(Loop).Assembly; type = type.BaseType)
+                for (var type = c.GetType(); type != typeof(Object); type = type.BaseType)
                 {
                     foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         f.SetValue(c, Remap(f.GetValue(c), map));

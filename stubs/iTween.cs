@@ -54,7 +54,7 @@ public class iTween : MonoBehaviour
         elapsed += Time.deltaTime;
         float t = Mathf.Clamp01(elapsed / time);
         if (punch) transform.localScale = from + (Vector3)args["amount"] * (Mathf.Sin(t * Mathf.PI * 2f) * (1f - t));
-        else transform.position = Vector3.Lerp(from, (Vector3)args["position"], t);
+        else transform.position = t < 1f ? Vector3.Lerp(from, (Vector3)args["position"], t) : (Vector3)args["position"];
         if (t < 1f) return;
         done = true;
         Destroy(this);
