@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using Rewired;
@@ -10,6 +11,11 @@ using Prime31.MessageKit;
 /// </summary>
 public static class Program
 {
+    static readonly Dictionary<string, (float x, float y)> Directions = new Dictionary<string, (float, float)>
+    {
+        ["up"] = (0, 1), ["down"] = (0, -1), ["left"] = (-1, 0), ["right"] = (1, 0), ["none"] = (0, 0),
+    };
+
     public static void Main()
     {
         MessageKit.addObserver(Messages.lightTeamWins, () => Console.WriteLine("result: light team wins"));
@@ -35,8 +41,13 @@ public static class Program
             Console.WriteLine($"t={Time.time:0.00}s state {board.GetComponent<JoinGame>().state}, hearts light {board.leftHearts} dark {board.rightHearts}");
             board.gameObject.SendMessage("PrintGrid");
         }
-        else if (words.Length == 2 && int.TryParse(words[0], out int player) && player >= 0 && player < 8 && Stick(player, words[1]))
+        else if (words.Length == 2 && int.TryParse(words[0], out int player) && player >= 0 && player < 8 && Directions.TryGetValue(words[1], out var stick))
         {
+            // The stick that BoardLogic.GetCurrentInput reads: controller P / 2, the L axes for even P
+            // and the R axes for odd P.
+            string side = player % 2 == 0 ? "L" : "R";
+            ReInput.players.GetPlayer(player / 2).SetAxis(side + "Horizontal", stick.x);
+            ReInput.players.GetPlayer(player / 2).SetAxis(side + "Vertical", stick.y);
         }
         else if (words.Length == 1 && Enum.TryParse(words[0], out KeyCode key) && Enum.IsDefined(key) && !char.IsDigit(words[0][0]))
         {
@@ -46,27 +57,5 @@ public static class Program
         {
             Console.WriteLine($"error: unknown command '{line.Trim()}' (wait SECONDS, P up|down|left|right|none, Space, G, P)");
         }
-    }
-
-    /// <summary>
-    /// Holds the stick that BoardLogic.GetCurrentInput reads for this player: controller P / 2, the
-    /// L axes for even P and the R axes for odd P.
-    /// </summary>
-    static bool Stick(int player, string direction)
-    {
-        float x = 0, y = 0;
-        switch (direction)
-        {
-            case "up": y = 1; break;
-            case "down": y = -1; break;
-            case "left": x = -1; break;
-            case "right": x = 1; break;
-            case "none": break;
-            default: return false;
-        }
-        string side = player % 2 == 0 ? "L" : "R";
-        ReInput.players.GetPlayer(player / 2).SetAxis(side + "Horizontal", x);
-        ReInput.players.GetPlayer(player / 2).SetAxis(side + "Vertical", y);
-        return true;
     }
 }
