@@ -49,9 +49,9 @@ public static class Program
             ReInput.players.GetPlayer(player / 2).SetAxis(side + "Horizontal", stick.x);
             ReInput.players.GetPlayer(player / 2).SetAxis(side + "Vertical", stick.y);
         }
-        else if (words.Length == 1 && Enum.TryParse(words[0], out KeyCode key) && Enum.IsDefined(key) && !char.IsDigit(words[0][0]))
+        else if (words.Length == 1 && Enum.IsDefined(typeof(KeyCode), words[0]))
         {
-            Input.Press(key);
+            Input.Press(Enum.Parse<KeyCode>(words[0]));
         }
         else
         {
