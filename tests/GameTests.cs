@@ -271,7 +271,14 @@ public class GameTests
     [Fact]
     public void HeartSweepMakesEveryHeartItCrossesShine()
     {
-        Loop.Run(10.2f);
+        // The first sweep ends within 10 s, and the next starts 2 to 6 s after that.
+        var sweep = Find<HeartSweep>().transform;
+        for (int frame = 0; sweep.position.x < 10; frame++)
+        {
+            Assert.True(frame < 550, "no sweep within 11 s");
+            Loop.Frame();
+        }
+        Loop.Run(0.3f);
 
         Assert.All(Visuals.heartObjects, heart =>
         {
