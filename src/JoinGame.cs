@@ -192,7 +192,7 @@ public class JoinGame : MonoBehaviour
 
         if (state == State.COUNTDOWN)
         {
-            Destroy(moveTextObject);
+            Destroy(buttonTextObject);
             countDownPrefab.SetActive(true);
             // Message 1 is also posted by the G key in BoardLogic.
             MessageKit.post(1);
