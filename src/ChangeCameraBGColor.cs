@@ -24,5 +24,6 @@ public class ChangeCameraBGColor : MonoBehaviour {
             timer += Time.deltaTime;
             yield return new WaitForFixedUpdate();
         }
+        _camera.backgroundColor = color;
     }
 }
