@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Owns the rules: the grid of spaces, the player records, the heart counts and the end-of-game
-/// check. Moves run only when message 101 is posted.
+/// check. Moves run only when majorBeat is posted.
 /// </summary>
 public class BoardLogic : MonoBehaviour
 {
@@ -46,7 +46,7 @@ public class BoardLogic : MonoBehaviour
 
     void OnDestroy()
     {
-        MessageKit.removeObserver(101, Movement);
+        MessageKit.removeObserver(Messages.majorBeat, Movement);
     }
 
     // Use this for initialization
@@ -93,7 +93,7 @@ public class BoardLogic : MonoBehaviour
         // order. BoardVisuals uses them with that swap.
         boardVisuals.CreateBoard(grid, sizeY, sizeX);
 
-        MessageKit.addObserver(101, Movement);
+        MessageKit.addObserver(Messages.majorBeat, Movement);
     }
 
     // Update is called once per frame
@@ -101,24 +101,24 @@ public class BoardLogic : MonoBehaviour
     {
         if (!gameOver)
         {
-            // Both sides losing on the same frame is checked first, so it posts 302 and not one of
-            // the single-side results.
+            // Both sides losing on the same frame is checked first, so it posts drawGame and not
+            // one of the single-side results.
             if (leftHearts <= 0 && rightHearts <= 0)
             {
-                MessageKit.post(302);
-                MessageKit.removeObserver(101, Movement);
+                MessageKit.post(Messages.drawGame);
+                MessageKit.removeObserver(Messages.majorBeat, Movement);
                 gameOver = true;
             }
             else if (leftHearts <= 0)
             {
-                MessageKit.post(301);
-                MessageKit.removeObserver(101, Movement);
+                MessageKit.post(Messages.darkTeamWins);
+                MessageKit.removeObserver(Messages.majorBeat, Movement);
                 gameOver = true;
             }
             else if (rightHearts <= 0)
             {
-                MessageKit.post(300);
-                MessageKit.removeObserver(101, Movement);
+                MessageKit.post(Messages.lightTeamWins);
+                MessageKit.removeObserver(Messages.majorBeat, Movement);
                 gameOver = true;
             }
         }
@@ -129,7 +129,7 @@ public class BoardLogic : MonoBehaviour
         }
         if (Input.GetKeyDown(KeyCode.G))
         {
-            MessageKit.post(1);
+            MessageKit.post(Messages.startGame);
         }
     }
 

@@ -194,8 +194,8 @@ public class JoinGame : MonoBehaviour
         {
             Destroy(buttonTextObject);
             countDownPrefab.SetActive(true);
-            // Message 1 is also posted by the G key in BoardLogic.
-            MessageKit.post(1);
+            // startGame is also posted by the G key in BoardLogic.
+            MessageKit.post(Messages.startGame);
         }
     }
 
