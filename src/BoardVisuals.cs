@@ -59,8 +59,7 @@ public class BoardVisuals : MonoBehaviour
 
                 if (grid[j, i].tile.type != BoardLogic.TileType.NONE)
                 {
-                    GameObject tile = Instantiate(tileObject, gridPosition, Quaternion.identity);
-
+                    Instantiate(tileObject, gridPosition, Quaternion.identity);
                 }
 
                 // Only players[0] is spawned, which assumes each start cell has exactly one
@@ -196,7 +195,7 @@ public class BoardVisuals : MonoBehaviour
     public Vector3 GetGridPosition(int x, int y)
     {
         // y falls as the row index rises, so row 0 is at the top of the screen.
-        return new Vector3(0, 0, 0) { x = boardX + tileWidth * x, y = boardY - tileHeight * y };
+        return new Vector3(boardX + tileWidth * x, boardY - tileHeight * y, 0);
     }
 
     void Update()

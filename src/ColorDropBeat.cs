@@ -40,7 +40,7 @@ public class ColorDropBeat : MonoBehaviour {
                 0.73f, 0.74f);
 
 			// Instantiate trigger and set color
-			var newColorTrigger = Instantiate(_colorTrigger, transform.position, Quaternion.identity) as GameObject;
+			var newColorTrigger = Instantiate(_colorTrigger, transform.position, Quaternion.identity);
 			// TileSweep gets the raw colour, and the background gets a paler version.
 			newColorTrigger.GetComponent<TileSweep>()._color = newColor;
 

@@ -136,15 +136,15 @@ public class JoinGame : MonoBehaviour
         if (state == State.INTRO)
         {
             // Each object starts off-screen and slides into place after textStartDelay.
-            introTextObject = Instantiate(introTextPrefab, new Vector3(-30, 8.5f, 0), Quaternion.identity) as GameObject;
+            introTextObject = Instantiate(introTextPrefab, new Vector3(-30, 8.5f, 0), Quaternion.identity);
             Vector3 newPos = new Vector3(4.8f, 7.3f, 0);
             iTween.MoveTo(introTextObject, iTween.Hash("position", newPos, "easetype", "easeInEaseOut", "time", 1f, "delay", textStartDelay));
 
-            leftContObject = Instantiate(leftContPrefab, new Vector3(-30, 0, 0), Quaternion.identity) as GameObject;
+            leftContObject = Instantiate(leftContPrefab, new Vector3(-30, 0, 0), Quaternion.identity);
             newPos = new Vector3(-11.5f, 0, 0);
             iTween.MoveTo(leftContObject, iTween.Hash("position", newPos, "easetype", "easeInEaseOut", "time", 1f, "delay", textStartDelay));
 
-            rightContObject = Instantiate(rightContPrefab, new Vector3(35, 0, 0), Quaternion.identity) as GameObject;
+            rightContObject = Instantiate(rightContPrefab, new Vector3(35, 0, 0), Quaternion.identity);
             newPos = new Vector3(11.5f, 0, 0);
             iTween.MoveTo(rightContObject, iTween.Hash("position", newPos, "easetype", "easeInEaseOut", "time", 1f, "delay", textStartDelay));
         }
@@ -155,7 +155,7 @@ public class JoinGame : MonoBehaviour
                 boardVisuals.DropObject(GO.transform.position, GO);
             }
 
-            heartTextObject = Instantiate(heartTextPrefab, new Vector3(-30, 8.5f, 0), Quaternion.identity) as GameObject;
+            heartTextObject = Instantiate(heartTextPrefab, new Vector3(-30, 8.5f, 0), Quaternion.identity);
             Vector3 newPos = new Vector3(Camera.main.transform.position.x, 8.5f, 0);
             // When the slide-in finishes, EndState runs. That tween then calls StartState with the
             // next state, which chains HEARTS → BUTTONS → MOVE → COUNTDOWN on its own.
@@ -172,7 +172,7 @@ public class JoinGame : MonoBehaviour
                 boardVisuals.DropObject(GO.transform.position, GO);
             }
 
-            buttonTextObject = Instantiate(buttonTextPrefab, new Vector3(-30, 9f, 0), Quaternion.identity) as GameObject;
+            buttonTextObject = Instantiate(buttonTextPrefab, new Vector3(-30, 9f, 0), Quaternion.identity);
             Vector3 newPos = new Vector3(Camera.main.transform.position.x - 2, 9f, 0);
             iTween.MoveTo(buttonTextObject, iTween.Hash("position", newPos, "easetype", "easeInEaseOut",
                 "oncomplete", "EndState", "oncompletetarget", gameObject, "time", 1f, "delay", textStartDelay));
@@ -184,7 +184,7 @@ public class JoinGame : MonoBehaviour
 
             // The move text is stored in buttonTextObject, so that field is the one MOVE's
             // EndState slides out.
-            buttonTextObject = Instantiate(moveTextPrefab, new Vector3(-30, 8.5f, 0), Quaternion.identity) as GameObject;
+            buttonTextObject = Instantiate(moveTextPrefab, new Vector3(-30, 8.5f, 0), Quaternion.identity);
             Vector3 newPos = new Vector3(Camera.main.transform.position.x, 8.5f, 0);
             iTween.MoveTo(buttonTextObject, iTween.Hash("position", newPos, "easetype", "easeInEaseOut",
                 "oncomplete", "EndState", "oncompletetarget", gameObject, "time", 1f, "delay", textStartDelay));
