@@ -89,8 +89,7 @@ public class BoardLogic : MonoBehaviour
         InitiateCorners();
         boardVisuals = GetComponent<BoardVisuals>();
 
-        // CreateBoard takes (grid, sizeY, sizeX), with the axes swapped relative to the usual
-        // order. BoardVisuals uses them with that swap.
+        // CreateBoard takes (grid, sizeY, sizeX), the height before the width.
         boardVisuals.CreateBoard(grid, sizeY, sizeX);
 
         MessageKit.addObserver(Messages.majorBeat, Movement);

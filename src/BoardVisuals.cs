@@ -33,10 +33,10 @@ public class BoardVisuals : MonoBehaviour
     }
 
     /// <summary>
-    /// x receives BoardLogic's sizeY and y receives sizeX, as the caller passes them. Tile objects
-    /// are written back into the grid array, which is shared with BoardLogic.
+    /// Takes BoardLogic's sizeY before its sizeX. Tile objects are written back into the grid
+    /// array, which is shared with BoardLogic.
     /// </summary>
-    public void CreateBoard(BoardLogic.Space[,] grid, int x, int y)
+    public void CreateBoard(BoardLogic.Space[,] grid, int sizeY, int sizeX)
     {
         heartObjects = new List<GameObject>();
         buttonObjects = new List<GameObject>();
@@ -48,8 +48,8 @@ public class BoardVisuals : MonoBehaviour
 
         // Integer division centres the board. For example, with sizeX = 15 the left edge is 7
         // tiles left of the centre.
-        boardX = center.x - (y / 2) * tileWidth;
-        boardY = center.y + (x / 2) * tileHeight;
+        boardX = center.x - (sizeX / 2) * tileWidth;
+        boardY = center.y + (sizeY / 2) * tileHeight;
 
         for (int i = 0; i < BoardLogic.S.sizeY; i++)
         {
@@ -157,10 +157,10 @@ public class BoardVisuals : MonoBehaviour
         // The object is moved to 2 units above the top of the view at its own depth, then bounces
         // down to startPos.
         float dist = (go.transform.position - Camera.main.transform.position).z;
-        float time0 = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, dist)).y + 2;
+        float top = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, dist)).y + 2;
 
-        Vector3 time = new Vector3(go.transform.position.x, time0);
-        go.transform.position = time;
+        Vector3 outPos = new Vector3(go.transform.position.x, top);
+        go.transform.position = outPos;
 
         print("DROP");
         showVisuals(go);

@@ -69,10 +69,10 @@ public class PlayerVisuals : MonoBehaviour {
         // player's plane.
         float dist = (transform.position - Camera.main.transform.position).z;
         // Viewport y of 1 is the top edge of the view, so the player drops in from above.
-        float bottom = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, dist)).y;
+        float top = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, dist)).y;
 
         // Out pos
-        outPos = new Vector3(transform.position.x, bottom);
+        outPos = new Vector3(transform.position.x, top);
 
         // Set out pos
         transform.position = outPos;
