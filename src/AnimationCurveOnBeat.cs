@@ -37,8 +37,8 @@ public class AnimationCurveOnBeat : MonoBehaviour {
 		float timer = 0;
 		// Each beat starts another coroutine. Overlapping ones each write the scale on every step.
 		while (timer < _animationTime) {
-			float scaleMultiplyer = animationCurve.Evaluate(timer / _animationTime);
-			var newScale = new Vector3(_initialScale * scaleMultiplyer, _initialScale * scaleMultiplyer, 1f);
+			float scaleMultiplier = animationCurve.Evaluate(timer / _animationTime);
+			var newScale = new Vector3(_initialScale * scaleMultiplier, _initialScale * scaleMultiplier, 1f);
 			_transform.localScale = newScale;
 			timer += Time.deltaTime;
 			yield return new WaitForFixedUpdate();

@@ -445,51 +445,51 @@ public class BoardLogic : MonoBehaviour
 
     void PrintGrid()
     {
-        string grid = string.Empty;
+        string text = string.Empty;
         for (int i = 0; i < sizeY; i++)
         {
             for (int j = 0; j < sizeX; j++)
             {
 
-                if (this.grid[j, i].players.Count > 0)
+                if (grid[j, i].players.Count > 0)
                 {
-                    grid += this.grid[j, i].players[0];
+                    text += grid[j, i].players[0];
                 }
-                else if (this.grid[j, i].tile.type == TileType.HEART)
+                else if (grid[j, i].tile.type == TileType.HEART)
                 {
-                    if (this.grid[j, i].tile.team == Team.LIGHT)
+                    if (grid[j, i].tile.team == Team.LIGHT)
                     {
-                        grid += '@';
+                        text += '@';
                     }
                     else
                     {
-                        grid += '&';
+                        text += '&';
                     }
                 }
-                else if (this.grid[j, i].tile.type == TileType.BUTTON)
+                else if (grid[j, i].tile.type == TileType.BUTTON)
                 {
-                    if (this.grid[j, i].tile.team == Team.LIGHT)
+                    if (grid[j, i].tile.team == Team.LIGHT)
                     {
-                        grid += 'L';
+                        text += 'L';
                     }
                     else
                     {
-                        grid += 'R';
+                        text += 'R';
                     }
                 }
-                else if (this.grid[j, i].tile.type == TileType.NONE)
+                else if (grid[j, i].tile.type == TileType.NONE)
                 {
-                    grid += '~';
+                    text += '~';
                 }
                 else
                 {
-                    grid += '#';
+                    text += '#';
                 }
             }
-            grid += '\n';
+            text += '\n';
         }
 
-        print(grid);
+        print(text);
     }
 
     public enum Direction { UP, RIGHT, DOWN, LEFT, NONE }

@@ -5,7 +5,7 @@ using Rewired;
 
 public class ButtonPress : MonoBehaviour {
 	public Sprite _pressedSprite;
-	public SpriteRenderer _spriteRednerer;
+	public SpriteRenderer _spriteRenderer;
     public GameColor _color;
     public List<GameObject> _dropOnPress;
     public ParticleSystem _pressButtonParticles;
@@ -15,7 +15,7 @@ public class ButtonPress : MonoBehaviour {
 	/// message.
 	/// </summary>
 	public void Press() {
-		_spriteRednerer.sprite = _pressedSprite;
+		_spriteRenderer.sprite = _pressedSprite;
 
 		MessageKit<float, float>.post(Messages.screenShake, 0.5f, 0.8f);
 		_pressButtonParticles.Play();

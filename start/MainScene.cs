@@ -205,7 +205,7 @@ public static class MainScene
         var button = Prefab(color + "Button");
         var press = button.AddComponent<ButtonPress>();
         press._color = color;
-        press._spriteRednerer = Renderer(button);
+        press._spriteRenderer = Renderer(button);
         press._pressedSprite = new Sprite();
         press._dropOnPress = new List<GameObject> { buttonHitSweep };
         press._pressButtonParticles = Child(button, "ButtonOminousParticle").AddComponent<ParticleSystem>();
